@@ -45,6 +45,7 @@ public class DeathMenu : MonoBehaviour
         else
         {
             gameObject.SetActive(true);
+            gameObject.transform.GetChild(8).gameObject.SetActive(true);
         }
     }
 
@@ -84,6 +85,8 @@ public class DeathMenu : MonoBehaviour
         GameCanvas.SetActive(false);
         JoysticCanvas.SetActive(false);
         gameObject.SetActive(false);
+        // This panel is hidden now, so the scroll reset runs on the level manager.
+        levelmanager.StartCoroutine(ResetToTop());
     }
     
     IEnumerator ResetToTop() {
