@@ -187,6 +187,7 @@ public class JobTests
         Assert.DoesNotContain("+Offer", output);
         output = Run("tap PlayAgain", "stick 0 -1", "wait 0.3", "stick 0 0");
         Assert.Contains("-DeathMenu", output);
+        Assert.Contains("sound: hitEnemy", output);
         Assert.Contains("+Offer", output);
         Assert.Contains("-Offer", Run("tap Skip"));
         output = Run("tap LevelSelect");
