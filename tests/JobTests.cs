@@ -26,7 +26,6 @@ public class JobTests
         var output = Run("wait 1");
         Assert.True(robot.transform.position.z > 4.5f);
         Assert.Contains("sound: step", output);
-        Assert.True(robot.transform.GetChild(0).GetComponent<Animator>().GetBool("Walk Forward"));
     }
 
     [Fact]

@@ -12,10 +12,18 @@ static class Play
         PlayerPrefs.DeleteAll();
         foreach (var (key, value) in saves)
             PlayerPrefs.SetInt(key, value);
-        return Host.Start();
+        var output = Host.Start();
+        Assert.DoesNotContain("error:", output);
+        return output;
     }
 
-    public static string Run(params string[] commands) => string.Concat(commands.Select(Host.Run));
+    /// <summary>Runs the commands; a script that throws fails the test.</summary>
+    public static string Run(params string[] commands)
+    {
+        var output = string.Concat(commands.Select(Host.Run));
+        Assert.DoesNotContain("error:", output);
+        return output;
+    }
 
     public static GameObject Obj(string name) => Engine.objects.First(o => o.name == name);
 

@@ -69,7 +69,7 @@ namespace UnityEngine
         internal static bool KeyDown(KeyCode key) => pressedNow == key;
 
         /// <summary>Calls a message by name, private ones too; an exception is printed, as Unity logs it.</summary>
-        public static void Send(MonoBehaviour target, string message, params object[] args)
+        internal static void Send(MonoBehaviour target, string message, params object[] args)
         {
             var key = (target.GetType(), message);
             if (!messages.TryGetValue(key, out var method))

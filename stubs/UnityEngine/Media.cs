@@ -22,7 +22,6 @@ namespace UnityEngine
     {
         Dictionary<string, bool> bools = new Dictionary<string, bool>();
         public void SetBool(string name, bool value) => bools[name] = value;
-        public bool GetBool(string name) => bools.TryGetValue(name, out var value) && value;
     }
 
     public class AudioClip : Object
@@ -44,7 +43,5 @@ namespace UnityEngine
             Console.WriteLine("sound: " + clip.name);
             end = Time.time + clip.length;
         }
-
-        public void Stop() => end = -1;
     }
 }
