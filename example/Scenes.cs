@@ -73,7 +73,8 @@ public static class Scenes
         Set(player, ("scanner", scanner), ("camera", Add<CameraMotor>(camera, ("lookAt", player.transform))),
             ("ShrinkButtonText", Label("ShrinkText", shrink.gameObject)));
 
-        var scroll = Add<ScrollRect>(Obj("LevelsScroll", Obj("LevelsCanvas", null, false)));
+        var levelsCanvas = Obj("LevelsCanvas", null, false);
+        var scroll = Add<ScrollRect>(Obj("LevelsScroll", levelsCanvas));
         var showInfo = Obj("ShowInfo", null, false);
         for (int star = 1; star <= 3; star++)
             Obj("Star" + star, showInfo, false).AddComponent<Image>();
@@ -84,11 +85,11 @@ public static class Scenes
         Button("ResetStats", showInfo, player.ResetStats);
         var gameFinished = Obj("GameFinished");
 
-        Obj("Background", deathMenu).AddComponent<Image>();
+        var background = Obj("Background", deathMenu).AddComponent<Image>();
         Set(death, ("levelmanager", levelManager), ("GameCanvas", game), ("JoysticCanvas", joystickCanvas),
-            ("LevelsCanvas", scroll.transform.parent.gameObject), ("soundManager", sound), ("levelsScrollRect", scroll),
+            ("LevelsCanvas", levelsCanvas), ("soundManager", sound), ("levelsScrollRect", scroll),
             ("deathReason", Label("DeathReason", deathMenu)), ("scoreFinal", Label("Score", deathMenu)),
-            ("bgImage", deathMenu.transform.GetChild(0).GetComponent<Image>()));
+            ("bgImage", background));
         Button("PlayAgain", deathMenu, death.PlayAgain);
         Button("Menu", deathMenu, death.ToMenu);
         Button("QuitGame", deathMenu, death.QuitGame);
@@ -99,7 +100,7 @@ public static class Scenes
         Set(levelManager, ("timers", Enumerable.Repeat(30f, 25).ToArray()), ("charges", Enumerable.Repeat(3, 25).ToArray()),
             ("stars", Enumerable.Repeat(20f, 25).ToArray()), ("levels", levels), ("player", player), ("deathMenu", death),
             ("starsImage", showInfo), ("gameFinished", gameFinished), ("scanner", scanner), ("GameCanvas", game),
-            ("JoysticCanvas", joystickCanvas), ("LevelsCanvas", scroll.transform.parent.gameObject), ("showInfo", showInfo),
+            ("JoysticCanvas", joystickCanvas), ("LevelsCanvas", levelsCanvas), ("showInfo", showInfo),
             ("levelEnabler", LevelList(scroll.gameObject, levelManager.LoadLevel).GetComponent<LevelsEnabler>()),
             ("timerText", Label("Timer", game)), ("levelText", Label("LevelText", game)), ("tutorialText", Label("Tutorial", game)),
             ("ScanButtonSprite", Button("Scan", game, scanner.Scan)), ("ScanButtonTime", Obj("ScanTimer", game)),

@@ -40,23 +40,17 @@ public class SoundManager : MonoBehaviour
 
     public void HitEnemy()
     {
-        if (!enemyHit)
-            PlayEffect(hitEnemy);
-        enemyHit = true;
+        PlayOnce(ref enemyHit, hitEnemy);
     }
 
     public void HitBlinder()
     {
-        if (!blinderHit)
-            PlayEffect(hitBlinder);
-        blinderHit = true;
+        PlayOnce(ref blinderHit, hitBlinder);
     }
 
     public void HitOpener()
     {
-        if (!openerHit)
-            PlayEffect(hitOpener);
-        openerHit = true;
+        PlayOnce(ref openerHit, hitOpener);
     }
 
     public void ResetHits()
@@ -79,6 +73,13 @@ public class SoundManager : MonoBehaviour
     public void ShrinkSound()
     {
         PlayEffect(shrink);
+    }
+
+    private void PlayOnce(ref bool played, AudioClip clip)
+    {
+        if (!played)
+            PlayEffect(clip);
+        played = true;
     }
 
     // A clip asked for again while it still plays is not restarted.

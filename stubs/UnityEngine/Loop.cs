@@ -18,8 +18,7 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         internal static string activeScene, pendingScene;
         internal static AsyncOperation pendingOperation;
-        internal static KeyCode? pressed;
-        static KeyCode? pressedNow;
+        static KeyCode? pressed, pressedNow;
         static int step;
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
