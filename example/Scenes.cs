@@ -119,8 +119,12 @@ public static class Scenes
         if (index != 8) Box("Exit", level, "Exit", new Vector3(8, 1, 0), new Vector3(1, 1, 8));
         if (index == 0) Box("Enemy", level, "Enemy", new Vector3(-1.5f, 1, 0), new Vector3(1, 1, 8));
         if (index == 2)
+        {
             Add<MovingObject>(Box("MovingEnemy", level, "MovingEnemy", new Vector3(4, 1, 3), Vector3.one),
                 ("moveTo", "circle1"), ("moveValue", 1f));
+            Add<MovingObject>(Box("ForwardEnemy", level, "MovingEnemy", new Vector3(2, 1, -3), Vector3.one),
+                ("moveTo", "forward"), ("moveValue", 1f), ("speed", 2f));
+        }
         if (index == 3) Box("Void", level, "Void", new Vector3(3, 0, 0), new Vector3(2, 1, 8));
         if (index == 5) Box("FallingFloor", level, "FallingFloor", new Vector3(6, 0, 0), new Vector3(8, 1, 8));
         if (index == 8)

@@ -27,6 +27,7 @@ public class CameraMotor : MonoBehaviour {
 	void Start () {
         //transform is camera
         startOffset = transform.position - lookAt.transform.position; //calculate the position where camera should be (during start animation)
+        moveVector = transform.position; //a target that stays at the origin never changes positionChanged below
         
         //the player and camera positions are not changed yet
         positionChanged = Vector3.zero;//means nothing changed
@@ -39,8 +40,6 @@ public class CameraMotor : MonoBehaviour {
             //player moved
             moveVector = lookAt.transform.position + startOffset; //calculate new camera position to focus on new player position
             transform.position = moveVector;
-            // If the target starts exactly at the origin, this branch stays skipped and moveVector
-            // stays zero until the target first moves.
             positionChanged = lookAt.transform.position; //after admusting camera position we link positionChanged with current player position
         }
         // turn off animation after camera animation ends

@@ -313,15 +313,15 @@ public class LevelManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// On the last level this ends the game. Otherwise it advances when exited is set, and if not,
-    /// it replays the same level with a fresh timer and charges.
+    /// When exited is set it advances, or on the last level ends the game. If not, it replays the
+    /// same level with a fresh timer and charges.
     /// </summary>
     public void NextLevel() {
         if (PlayerPrefs.HasKey("loading")) {
             PlayerPrefs.DeleteKey("loading");
         }
 
-        if (currentLevel != levelMax) {
+        if (currentLevel != levelMax || !exited) {
             if (exited) { //player got exit node
 
                 pause = false;
@@ -363,9 +363,8 @@ public class LevelManager : MonoBehaviour {
                     PlayerPrefs.SetInt("level", currentLevel);
 
                     levelEnabler.EnableButton(currentLevel);
-
-                    exited = false;
                 }
+                exited = false;
 
                 googleAnalytics.LogEvent("Levels", "NewLevel", currentLevel.ToString(),
                     currentLevel);
@@ -398,6 +397,7 @@ public class LevelManager : MonoBehaviour {
             showInfo.SetActive(false);
 
             // Sums the star keys "level0" to "level24". A level with no key adds nothing.
+            sumStars = 0;
             for (int lvs = 0; lvs <= levelMax; lvs++) {
                 string mlv = "level" + lvs;
 

@@ -48,18 +48,17 @@ public class MovingObject : MonoBehaviour
         switch (moveTo)
         {
             case "forward":
-                // The forward and back moves use world directions, yet the bounds test local x, so
-                // this only bounces when the local x axis lines up with world forward.
-                if (transform.localPosition.x < origPos.x - moveValue)
+                // Like "right" along z: goes forward first, turns at +moveValue, back to -moveValue.
+                if (transform.localPosition.z > origPos.z + moveValue)
                 {
                     reached_a = true;
                 }
-                if (transform.localPosition.x > origPos.x + moveValue && reached_a)
+                if (transform.localPosition.z < origPos.z - moveValue && reached_a)
                 {
                     reached_b = true;
                     reached_a = false;
                 }
-                // reached_a set means moving back until x passes origPos.x + moveValue; reached_b
+                // reached_a set means moving back until z passes origPos.z - moveValue; reached_b
                 // is set but never read.
                 if (reached_a)
                 {

@@ -237,6 +237,10 @@ public class PlayerMovement : MonoBehaviour
 				fallVec.y = verticalVelocity;
 				cc.Move(fallVec * delta);
 			}
+			else
+			{
+				verticalVelocity = 0;
+			}
 
 			moveVec = Vector3.zero;
 			v = UltimateJoystick.GetVerticalAxis("Movement");
@@ -388,8 +392,8 @@ public class PlayerMovement : MonoBehaviour
 		{
 			door = GameObject.FindGameObjectsWithTag("DoorClosed");
 
-			// sharedMaterial changes every object using that material, and the change stays
-			// outside play mode in the editor.
+			// ResetFloor has already read .material here, so sharedMaterial is this renderer's own
+			// instance and no other object changes.
 			hit.gameObject.GetComponent<Renderer>().sharedMaterial.color = Color.green;
 			foreach (GameObject d in door)
 			{

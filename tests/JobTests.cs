@@ -284,6 +284,7 @@ public class JobTests
         Run("wait 0.5");
         Assert.NotEqual(before, enemy.position);
         Run("wait 0.5", "stick 1 0", "wait 2");
+        Assert.InRange(Obj("ForwardEnemy").transform.position.z, -4.1f, -1.9f); // bounces between z -4 and -2
         Assert.True(Find<LevelManager>().pause);
         before = enemy.position;
         Run("wait 0.5");
