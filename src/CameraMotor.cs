@@ -27,7 +27,7 @@ public class CameraMotor : MonoBehaviour {
 	void Start () {
         //transform is camera
         startOffset = transform.position - lookAt.transform.position; //calculate the position where camera should be (during start animation)
-        moveVector = transform.position; //a target that stays at the origin never changes positionChanged below
+        moveVector = transform.position; //kept while the target stays at the origin, where positionChanged starts
         
         //the player and camera positions are not changed yet
         positionChanged = Vector3.zero;//means nothing changed
