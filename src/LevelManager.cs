@@ -329,7 +329,6 @@ public class LevelManager : MonoBehaviour {
                 totaltimeSaved += timeleft;
                 PlayerPrefs.SetFloat("totaltimesaved", totaltimeSaved);
 
-                long time = (long) (totaltimeSaved * 1000);
                 levels.transform.GetChild(currentLevel).gameObject.SetActive(false);
                 nextLevel = currentLevel + 1;
                 // currentLevel is below levelMax here, so nextLevel is at most 24.
@@ -342,7 +341,7 @@ public class LevelManager : MonoBehaviour {
                 levels.transform.GetChild(nextLevel).gameObject.SetActive(true);
                 currentLevel = nextLevel;
                 interfaceLevel = currentLevel + 1;
-                tutorialText.enabled = (false);
+                tutorialText.enabled = false;
                 levelText.text = "LEVEL: " + interfaceLevel + " OF " + charges.Length;
                 player.deathCount = 0;
                 ResetFloor();
@@ -398,13 +397,11 @@ public class LevelManager : MonoBehaviour {
 
             // Sums the star keys "level0" to "level24". A level with no key adds nothing.
             sumStars = 0;
-            for (int lvs = 0; lvs <= levelMax; lvs++) {
-                string mlv = "level" + lvs;
+            for (int level = 0; level <= levelMax; level++) {
+                string starsKey = "level" + level;
 
-                if (PlayerPrefs.HasKey(mlv)) {
-                    int achivedstars = PlayerPrefs.GetInt(mlv);
-                    sumStars += achivedstars;
-                    achivedstars = 0;
+                if (PlayerPrefs.HasKey(starsKey)) {
+                    sumStars += PlayerPrefs.GetInt(starsKey);
                 }
             }
 
@@ -487,7 +484,7 @@ public class LevelManager : MonoBehaviour {
      chargesLeft = charges[currentLevel];
      timeleft = timers[currentLevel];
      interfaceLevel = currentLevel + 1;
-     levelText.text = "LEVEL: " + interfaceLevel + " of " + (charges.Length);
+     levelText.text = "LEVEL: " + interfaceLevel + " of " + charges.Length;
      starsImage.transform.GetChild(0).gameObject.SetActive(false);
      starsImage.transform.GetChild(1).gameObject.SetActive(false);
      starsImage.transform.GetChild(2).gameObject.SetActive(false);
@@ -559,7 +556,6 @@ IEnumerator ShowLevel() {
     /// </summary>
     public void SetFills() {
         if (exited) {
-            float timer = timers[currentLevel];
             float starstime = stars[currentLevel];
             float halfofstarstime = starstime / 2;
             levelkey = "level" + currentLevel;
