@@ -24,7 +24,7 @@ public class LevelUp : MonoBehaviour
     /// </summary>
     public void DecreaseSpeed()
     {
-        player.GetComponent<PlayerMovement>().SetSpeed(-0.5f);
+        player.SetSpeed(-0.5f);
         gameObject.SetActive(false);
     }
 

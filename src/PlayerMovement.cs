@@ -169,8 +169,6 @@ public class PlayerMovement : MonoBehaviour
 		if (sceneName == "menu")
 		{
 			moveVec = Vector3.zero;
-			moveVec.x = 0;
-			moveVec.y = 0;
 			moveVec.z = speed;
 
 			if (cc.isGrounded)
@@ -224,7 +222,7 @@ public class PlayerMovement : MonoBehaviour
 				shrinkBack += delta;
 				if (shrinkBack > shrink_time)
 				{
-					transform.localScale = new Vector3(1, 1, 1);
+					transform.localScale = Vector3.one;
 					shrinkBack = 0;
 					shrinked = false;
 				}
@@ -375,7 +373,7 @@ public class PlayerMovement : MonoBehaviour
 			if (speed > minspeed)
 			{
 				hitNum++;
-				speed = 3;
+				speed = minspeed;
 			}
 		}
 
@@ -438,9 +436,9 @@ public class PlayerMovement : MonoBehaviour
 
 		// The offer menu shows from the second death of this level on.
 		if (deathCount > 1)
-			dm.GetComponent<DeathMenu>().ShowMenu("offer");
+			dm.ShowMenu("offer");
 		else
-			dm.GetComponent<DeathMenu>().ShowMenu("nooffer");
+			dm.ShowMenu("nooffer");
 		switch (reason)
 		{
 			case "enemy":
