@@ -53,7 +53,7 @@ public class CameraMotor : MonoBehaviour {
             transform.position = Vector3.Lerp(moveVector + animationOffset, moveVector, transition); //faltten Lerp function movement 
             // With animationDuration at 1, transition gains deltaTime each frame, so starting at 0
             // the fly-in takes about one second. A start value above 1 skips it.
-            transition += Time.deltaTime * 1f / animationDuration; //increase value for animation every time
+            transition += Time.deltaTime / animationDuration; //increase value for animation every time
             // LookAt runs only during the fly-in, so the rotation it sets at the last step is kept
             // afterwards.
             transform.LookAt(lookAt.transform.position + Vector3.up); //camera looking at player

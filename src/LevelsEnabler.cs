@@ -44,18 +44,18 @@ public class LevelsEnabler : MonoBehaviour
 				// Each button's children 1 to 3 are star images, and they only ever turn red.
 				if(stars == 1)
 				{
-					transform.GetChild(i).transform.GetChild(1).GetComponent<Image>().sprite = redStar;
+					transform.GetChild(i).GetChild(1).GetComponent<Image>().sprite = redStar;
 				}
 				if(stars == 2)
 				{
-					transform.GetChild(i).transform.GetChild(1).GetComponent<Image>().sprite = redStar;
-					transform.GetChild(i).transform.GetChild(2).GetComponent<Image>().sprite = redStar;
+					transform.GetChild(i).GetChild(1).GetComponent<Image>().sprite = redStar;
+					transform.GetChild(i).GetChild(2).GetComponent<Image>().sprite = redStar;
 				}
 				if(stars == 3)
 				{
-					transform.GetChild(i).transform.GetChild(1).GetComponent<Image>().sprite = redStar;
-					transform.GetChild(i).transform.GetChild(2).GetComponent<Image>().sprite = redStar;
-					transform.GetChild(i).transform.GetChild(3).GetComponent<Image>().sprite = redStar;
+					transform.GetChild(i).GetChild(1).GetComponent<Image>().sprite = redStar;
+					transform.GetChild(i).GetChild(2).GetComponent<Image>().sprite = redStar;
+					transform.GetChild(i).GetChild(3).GetComponent<Image>().sprite = redStar;
 				}
 				else
 				{
