@@ -434,8 +434,8 @@ public class LevelManager : MonoBehaviour {
             floor.GetComponent<MeshRenderer>().enabled = false;
         }
 
-        foreach (var voide in voids) {
-            voide.GetComponent<MeshRenderer>().enabled = false;
+        foreach (var voidZone in voids) {
+            voidZone.GetComponent<MeshRenderer>().enabled = false;
         }
 
         foreach (var gatedisabled in gatesDisabled) {
